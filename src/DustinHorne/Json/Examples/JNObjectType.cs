@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace DustinHorne.Json.Examples
+{
+    public enum JNObjectType
+    {
+        BaseClass,
+        SubClass
+    }
+}

@@ -1,0 +1,6 @@
+public enum ReserializeSettings
+{
+    AddDigitsToFileName = 0,
+    ReserializeWithProvidedFilename = 1,
+    EncryptWhenReserializing = 2
+}

@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+public class ScrollViewPoolElement : MonoBehaviour
+{
+    public event Action<ScrollViewPoolElement> EElementNeedsReset;
+    private RectTransform rtrans;
+    private ItemIcon icon;
+    private Vector2 startingPosition;
+
+    void Start()
+    {
+        rtrans = GetComponent<RectTransform>();
+        // Saved so Reset can put the element back before each new opening.
+        startingPosition = rtrans.anchoredPosition;
+        icon = GetComponent<ItemIcon>();
+        
+        icon.InitWithData(ZALVITIASingletonBase<CaseOpeningViewController>.Instance.GetRandomItem());
+    }
+
+    public void Reset()
+    {
+		Debug.Log("@INSIDE RESET scroll pool element position BEFORE: " + rtrans.anchoredPosition.ToString());
+        rtrans.anchoredPosition = startingPosition;
+		Debug.Log("@INSIDE RESET scroll pool element position AFTER: " + rtrans.anchoredPosition.ToString());
+    }
+
+
+    public void Update()
+    {
+        // Every element moves left at the controller's shared scrollSpeed, which the opening tween
+        // eases down to zero.
+        transform.Translate(new Vector3(-ZALVITIASingletonBase<CaseOpeningViewController>.Instance.scrollSpeed * Time.deltaTime, 0f, 0f));
+
+        // Past x = -230 the element jumps 1050 to the right end of the reel with a fresh random
+        // item, so a few elements form an endless strip.
+        if (rtrans.anchoredPosition.x <= -230f)
+        {
+            rtrans.anchoredPosition += new Vector2(1050f, 0f);
+            
+            icon.InitWithData(ZALVITIASingletonBase<CaseOpeningViewController>.Instance.GetRandomItem());
+        }
+    }
+}
