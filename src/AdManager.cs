@@ -169,6 +169,11 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 				DoubleEarningTimer -= (float)secondsLeft;
 			}
 		}
+		else
+		{
+			PlayerPrefs.SetString("lastTimeOpenDate", DateTime.UtcNow.ToString());
+			PlayerPrefs.Save();
+		}
 	}
 
 	public float DoubleEarningTimer
@@ -256,7 +261,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 
 		HZInterstitialAd.Fetch();
 
-		if(DateTime.Parse(PlayerPrefs.GetString("lastResetDate", epoch.ToString())).Day < DateTime.UtcNow.Day)
+		if(DateTime.Parse(PlayerPrefs.GetString("lastResetDate", epoch.ToString())).Date < DateTime.UtcNow.Date)
 		{
 			Debug.Log("@AdManager: Reset Day");
 			ResetDay();
@@ -358,6 +363,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 
 		PlayerPrefs.SetString("DoubleEarningTimer", epoch.ToString());
 		PlayerPrefs.SetString("freeExtraEarningLastTime", epoch.ToString());
+		PlayerPrefs.SetString("lastResetDate", DateTime.UtcNow.ToString());
 		PlayerPrefs.Save();
 		
 		DoubleEarningsAwardedToday = 0;	

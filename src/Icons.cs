@@ -16,8 +16,7 @@ public class Icons
 		get {
 			if(_keyIconImage == null){
 				var tempImg = new Texture2D (2, 2);
-				// Decodes base64CaseIcon, the same source as CaseIconImage.
-				byte[] b64bytes = Convert.FromBase64String (base64CaseIcon);
+				byte[] b64bytes = Convert.FromBase64String (base64KeyIcon);
 				tempImg.LoadImage (b64bytes);
 				_keyIconImage = tempImg;
 			}
