@@ -27,6 +27,7 @@ public static class GameScene
 
         var menu = Add<MainMenuViewController>("MainMenu", root);
         menu.IsRootViewController = true;
+        Toolbar(menu);
         menu.hackingSpeedLabel = Label(menu.transform, "");
         menu.hackManagerSpeedLabel = Label(menu.transform, "");
         menu.defuseSpeedLabel = Label(menu.transform, "");
@@ -51,6 +52,7 @@ public static class GameScene
         }
 
         var ranks = Add<RanksViewController>("Ranks", root);
+        Toolbar(ranks);
         ranks.currentRankImage = Add<Image>("CurrentRankImage", ranks.transform);
         ranks.currentRankName = Label(ranks.transform, "");
         ranks.nextRankImage = Add<Image>("NextRankImage", ranks.transform);
@@ -77,6 +79,7 @@ public static class GameScene
         Register(award, "ItemAwardView");
 
         var inventory = Prefab<InventoryViewController>();
+        Toolbar(inventory);
         inventory.caseFilterButton = Toggle(inventory.transform, "Cases");
         inventory.skinFilterButton = Toggle(inventory.transform, "Skins");
         Btn(inventory.transform, "Case Shop");
@@ -106,6 +109,7 @@ public static class GameScene
         BuildCaseOpening();
 
         var perks = Prefab<PerksViewController>();
+        Toolbar(perks);
         perks.perks = new[]
         {
             AddPerk(perks, Perk.PerkType.HackSpeed, new[] { 0.05f, 0.1f, 0.25f, 0.5f, 1f }, new[] { 0f, 5f, 15f, 40f, 100f }),
@@ -116,6 +120,7 @@ public static class GameScene
         Register(perks, "PerksViewController");
 
         var shop = Prefab<ShopViewController>();
+        Toolbar(shop);
         foreach (var title in new[] { "$10", "$25", "$50", "$100", "$250" })
         {
             Btn(shop.transform, title);
@@ -164,6 +169,16 @@ public static class GameScene
         opening.collectionView.contentContainer = Node("Items", opening.collectionView.transform).transform;
         opening.collectionView.itemiconPrefab = Register(Icon<ItemIcon>(Prefab<ItemIcon>().gameObject), "ItemIcon");
         Register(opening, "CaseOpeningViewController");
+    }
+
+    /// <summary>
+    /// A screen of the toolbar: it replaces the one open. Not animated, since an opening animation
+    /// kills the closing one of the screen it replaces.
+    /// </summary>
+    private static void Toolbar<T>(FMGUIViewController<T> screen) where T : FMGUIViewController<T>, new()
+    {
+        screen.closeOtherActiveViewControllers = true;
+        screen.AnimateViewController = false;
     }
 
     private static Perk AddPerk(PerksViewController perks, Perk.PerkType type, float[] values, float[] prices)

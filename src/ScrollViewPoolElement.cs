@@ -8,13 +8,17 @@ public class ScrollViewPoolElement : MonoBehaviour
     private ItemIcon icon;
     private Vector2 startingPosition;
 
-    void Start()
+    // In Awake, since the screen's OnViewControllerOpened calls Reset before the first Start.
+    void Awake()
     {
         rtrans = GetComponent<RectTransform>();
         // Saved so Reset can put the element back before each new opening.
         startingPosition = rtrans.anchoredPosition;
         icon = GetComponent<ItemIcon>();
-        
+    }
+
+    void Start()
+    {
         icon.InitWithData(ZALVITIASingletonBase<CaseOpeningViewController>.Instance.GetRandomItem());
     }
 
