@@ -68,6 +68,8 @@ public static class GameScene
     private static void BuildPrefabs()
     {
         var alert = Prefab<ZALVITIAAlertViewController>();
+        // Not animated: an alert's animation would kill the other screens' tweens, the reel's too.
+        alert.AnimateViewController = false;
         alert.windowTitleLabel = Label(alert.transform, "");
         alert.textBody = Label(alert.transform, "");
         alert.masterButtonPrefab = Btn(Node("Buttons", alert.transform).transform, "OK");

@@ -302,7 +302,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 	{
 		// The watching flags decide which reward is granted, and the free case is checked first.
 		// Each flag is set only after Show has been called, and it is cleared once its reward is
-		// granted.
+		// granted or the video was not watched to the end.
 		if(adState.Equals("incentivized_result_complete"))
 		{
 			if(watchingFreeCase)
@@ -351,6 +351,8 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		}
 		else if(adState.Equals("incentivized_result_incomplete"))
 		{
+			watchingFreeCase = false;
+			watchingExtraEarning = false;
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You need to watch the entire video to get the reward");
 		}
 	}
@@ -361,7 +363,6 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		PlayerPrefs.SetString("freecaseLastTime", epoch.ToString());
 		CasesAwardedToday = 0;
 
-		PlayerPrefs.SetString("DoubleEarningTimer", epoch.ToString());
 		PlayerPrefs.SetString("freeExtraEarningLastTime", epoch.ToString());
 		PlayerPrefs.SetString("lastResetDate", DateTime.UtcNow.ToString());
 		PlayerPrefs.Save();
@@ -391,7 +392,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more double earning rewards!");
 			return;
 		}
-		if(lastdate.Hour > DateTime.UtcNow.Hour)
+		if(lastdate > DateTime.UtcNow)
 		{
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
 		}
@@ -425,7 +426,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more free cases!");
 			return;
 		}
-		if(lastdate.Hour > DateTime.UtcNow.Hour)
+		if(lastdate > DateTime.UtcNow)
 		{
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
 		}

@@ -59,6 +59,8 @@ public class ZALVITIAAlertViewController : FMGUIViewController<ZALVITIAAlertView
 			return;
 		}
 		base.PresentViewController ();
+		// The reused master button drops the listeners of the alert before.
+		masterButtonPrefab.onClick.RemoveAllListeners ();
 		closeBtn.gameObject.SetActive (!hideCloseBtn);
 		// Button count is limited to 0 through 4; a larger count is cut to 4.
 		buttonCount = Mathf.Clamp (buttonCount, 0, 4);

@@ -51,7 +51,7 @@ public class ZALVITIAJsonParser<T>
 	/// </summary>
 	public virtual List<T> ParseJsonDataWithoutReserialize()
 	{
-		TextAsset[] jsonList = Resources.LoadAll<TextAsset>(FolderName);
+		TextAsset[] jsonList = Resources.LoadAll<TextAsset>(ResourcesFolderName);
 
 		List<T> finalJsons = new List<T>();
 		if (jsonList == null || jsonList.Length == 0)
@@ -135,7 +135,7 @@ public class ZALVITIAJsonParser<T>
 
 		// Nothing is in device storage yet: load the bundled files, write them out, then read them
 		// back.
-		TextAsset[] jsonList = Resources.LoadAll<TextAsset>(FolderName);
+		TextAsset[] jsonList = Resources.LoadAll<TextAsset>(ResourcesFolderName);
 		if (jsonList == null || jsonList.Length == 0)
 		{
 			Debug.LogWarning("ZALVITIADataParser: No json found @ folder : " + FolderName);

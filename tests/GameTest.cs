@@ -27,7 +27,10 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
-        Directory.Delete(dataPath, true);
+        if (Directory.Exists(dataPath))
+        {
+            Directory.Delete(dataPath, true);
+        }
     }
 
     private static Dictionary<FieldInfo, object> initialStatics;

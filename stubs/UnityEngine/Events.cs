@@ -15,6 +15,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        public void RemoveAllListeners() { calls.Clear(); }
 
         /// <summary>Listeners added or removed by a listener take effect at the next Invoke.</summary>
         public void Invoke()
