@@ -69,7 +69,9 @@ public static class GameScene
     {
         var alert = Prefab<ZALVITIAAlertViewController>();
         // Not animated: an alert's animation would kill the other screens' tweens, the reel's too.
+        // It stays open until answered, whatever screen opens.
         alert.AnimateViewController = false;
+        alert.stayOpen = true;
         alert.windowTitleLabel = Label(alert.transform, "");
         alert.textBody = Label(alert.transform, "");
         alert.masterButtonPrefab = Btn(Node("Buttons", alert.transform).transform, "OK");

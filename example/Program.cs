@@ -17,7 +17,7 @@ public static class Program
   purchase N                                shop item N (0-4 money packs, 5 remove ads)
   freecase | double                         free case / double earnings videos
   rate | ratenow | later | never            rate button, then the rate screen's buttons
-  alert N | close                           alert button N / close the top screen
+  alert N | close                           alert button N / close the alert, else the top screen
   download                                  the download screen
   back | wait N | quit                      back key, run N seconds, quit";
 
@@ -155,7 +155,8 @@ public static class Program
                 button.onClick.Invoke();
                 break;
             case "close":
-                var top = FMGUIManager.activeViewControllers.LastOrDefault(v => !v.StayOpen && !(v is MainMenuViewController));
+                var top = (IViewController)Present<ZALVITIAAlertViewController>()
+                    ?? FMGUIManager.activeViewControllers.LastOrDefault(v => !v.StayOpen && !(v is MainMenuViewController));
                 if (top == null) return "There is no screen to close.";
                 top.CloseViewController();
                 break;
