@@ -92,4 +92,33 @@ public abstract class GameTest : IDisposable
     {
         return FMGUIManager.IsViewControllerTypePresent<T>();
     }
+
+    protected static AdManager Ads
+    {
+        get { return ZALVITIASingletonBase<AdManager>.Instance; }
+    }
+
+    /// <summary>The files saved in that folder of persistentDataPath.</summary>
+    protected string[] SavedFiles(string folder)
+    {
+        string path = Path.Combine(dataPath, folder);
+        return Directory.Exists(path) ? Directory.GetFiles(path) : new string[0];
+    }
+
+    /// <summary>What the engine, the stand-ins and the game log while the action runs.</summary>
+    protected static string Logged(Action action)
+    {
+        var saved = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetError(saved);
+        }
+        return log.ToString();
+    }
 }

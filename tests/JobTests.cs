@@ -39,7 +39,7 @@ public class JobTests : GameTest
         Restart();
         Assert.Equal("Your Daily Reward", Alert.windowTitleLabel.text);
         Do("alert", 0);
-        Assert.True(DataHolder.Money > 10f || Saved("Cases").Length + Saved("Skins").Length == 1);
+        Assert.True(DataHolder.Money > 10f || SavedFiles("LocalInventory/Cases").Length + SavedFiles("LocalInventory/Skins").Length == 1);
         Restart();
         Assert.False(IsOpen<ZALVITIAAlertViewController>());
     }
@@ -121,7 +121,7 @@ public class JobTests : GameTest
         Do("alert", 1);
         Assert.Equal(7.25f, DataHolder.Money, 3);
         Assert.Equal("Bravo Case", ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text);
-        Assert.Contains("\"Bravo Case\"", File.ReadAllText(Assert.Single(Saved("Cases"))));
+        Assert.Contains("\"Bravo Case\"", File.ReadAllText(Assert.Single(SavedFiles("LocalInventory/Cases"))));
         Do("close");
         Do("close");
         Assert.Contains("#0 Bravo Case | Buy key", Program.Screen());
@@ -138,7 +138,7 @@ public class JobTests : GameTest
         Do("alert", 1);
         Assert.Equal(13f, DataHolder.Money);
         Assert.Equal(3f, RankSystem.MoneyEarned);
-        Assert.Empty(Saved("Cases"));
+        Assert.Empty(SavedFiles("LocalInventory/Cases"));
         Assert.DoesNotContain("Delta Case", Program.Screen());
     }
 
@@ -152,7 +152,7 @@ public class JobTests : GameTest
         Do("open", 0);
         Do("alert", 1);
         Assert.Equal(8.5f, DataHolder.Money);
-        Assert.Empty(Saved("Cases"));
+        Assert.Empty(SavedFiles("LocalInventory/Cases"));
         Do("spin");
         var reel = ZALVITIASingletonBase<CaseOpeningViewController>.Instance;
         Assert.True(reel.scrollSpeed > 0f);
@@ -164,7 +164,7 @@ public class JobTests : GameTest
         Assert.True(IsOpen<ItemAwardView>());
         Assert.Equal(under.rarity, won.rarity);
         Assert.True(under.rarity == ItemData.ITEMRARITY.GOLD || under.skinName == won.skinName);
-        Assert.Contains(won.skinName, File.ReadAllText(Assert.Single(Saved("Skins"))));
+        Assert.Contains(won.skinName, File.ReadAllText(Assert.Single(SavedFiles("LocalInventory/Skins"))));
         Do("close");
         Program.Run(0.5f);
         Assert.False(IsOpen<CaseOpeningViewController>());
@@ -184,7 +184,7 @@ public class JobTests : GameTest
         Do("alert", 1);
         Assert.Equal(24f, DataHolder.Money);
         Assert.Equal(14f, RankSystem.MoneyEarned);
-        Assert.Empty(Saved("Skins"));
+        Assert.Empty(SavedFiles("LocalInventory/Skins"));
         Assert.DoesNotContain("Solar Crown", Program.Screen());
     }
 
@@ -246,7 +246,7 @@ public class JobTests : GameTest
         Assert.Contains("incentivized video shown", Logged(() => Do("freecase")));
         Assert.True(IsOpen<ItemAwardView>());
         string name = ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text;
-        Assert.Contains("\"" + name + "\"", File.ReadAllText(Assert.Single(Saved("Cases"))));
+        Assert.Contains("\"" + name + "\"", File.ReadAllText(Assert.Single(SavedFiles("LocalInventory/Cases"))));
         Assert.Equal(1, Ads.CasesAwardedToday);
     }
 
@@ -385,37 +385,8 @@ public class JobTests : GameTest
         Assert.Single(ZALVITIASingletonBase<InventoryViewController>.Instance.caseContent.GetComponentsInChildren<CaseIcon>());
     }
 
-    private static AdManager Ads
-    {
-        get { return ZALVITIASingletonBase<AdManager>.Instance; }
-    }
-
-    /// <summary>The saved inventory entries of that kind ("Cases" or "Skins").</summary>
-    private string[] Saved(string kind)
-    {
-        string folder = Path.Combine(dataPath, "LocalInventory", kind);
-        return Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
-    }
-
     private static void SaveCase(string name)
     {
         new ORJsonSerializer<LocalCase>().SerializeData(name, "LocalInventory/Cases", new LocalCase { name = name });
-    }
-
-    /// <summary>What the engine and the stand-ins log while the action runs.</summary>
-    private static string Logged(Action action)
-    {
-        var saved = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetError(saved);
-        }
-        return log.ToString();
     }
 }

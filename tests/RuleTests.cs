@@ -20,11 +20,6 @@ public class RuleTests : GameTest
 
     private static readonly string Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToString();
 
-    private static AdManager Ads
-    {
-        get { return ZALVITIASingletonBase<AdManager>.Instance; }
-    }
-
     // ---- 1. The reel ----
 
     [Fact]
@@ -514,12 +509,6 @@ public class RuleTests : GameTest
         return Program.AlertButtons(Alert).Select(b => b.GetComponentInChildren<Text>().text).ToArray();
     }
 
-    private string[] SavedFiles(string folder)
-    {
-        string path = Path.Combine(dataPath, folder);
-        return Directory.Exists(path) ? Directory.GetFiles(path) : new string[0];
-    }
-
     /// <summary>
     /// Parses with the settings, checks the result and a later read of the stored copies equal
     /// the bundled data, and returns the stored file names in order.
@@ -536,22 +525,5 @@ public class RuleTests : GameTest
     {
         Assert.NotNull(items);
         return items.Select(x => JsonConvert.SerializeObject(x)).OrderBy(s => s, StringComparer.Ordinal).ToList();
-    }
-
-    /// <summary>What the game logs (Debug.Log writes to stderr) while the action runs.</summary>
-    private static string Logged(Action action)
-    {
-        var previous = Console.Error;
-        var log = new StringWriter();
-        Console.SetError(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetError(previous);
-        }
-        return log.ToString();
     }
 }
