@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool destroying;
         private bool m_ActiveSelf = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -15,7 +15,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value); }
         }
 
         public int childCount
@@ -49,11 +48,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation)
         {
             m_LocalPosition += translation;
-        }
-
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
