@@ -268,6 +268,16 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void RewardVideo_NoneAvailableSaysSo()
+    {
+        StartAccepted();
+        HZIncentivizedAd.SetNoFill(true);
+        Do("freecase");
+        Assert.Equal("No reward video is available at the moment please check back later !", Alert.textBody.text);
+        Assert.Equal(0, Ads.CasesAwardedToday);
+    }
+
+    [Fact]
     public void IncompleteVideo_GivesNoRewardNorAnyLaterVideosReward()
     {
         StartAccepted();

@@ -22,23 +22,15 @@ namespace Heyzap
     public static class HZInterstitialAd
     {
         private static bool available;
-        private static bool noFill;
 
         static HZInterstitialAd()
         {
-            EngineLoop.Resetting += () =>
-            {
-                available = false;
-                noFill = false;
-            };
+            EngineLoop.Resetting += () => available = false;
         }
 
         public static void Fetch()
         {
-            if (!noFill)
-            {
-                available = true;
-            }
+            available = true;
         }
 
         public static bool IsAvailable()
@@ -50,16 +42,6 @@ namespace Heyzap
         {
             Debug.Log(available ? "Heyzap: interstitial shown" : "Heyzap: no interstitial to show");
             available = false;
-        }
-
-        /// <summary>Test hook: while true, Fetch loads nothing; true also drops a loaded ad.</summary>
-        public static void SetNoFill(bool value)
-        {
-            noFill = value;
-            if (value)
-            {
-                available = false;
-            }
         }
     }
 
