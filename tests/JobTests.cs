@@ -326,7 +326,7 @@ public class JobTests : GameTest
     [Fact]
     public void Job20_ProgressBar()
     {
-        Start(); // the bar in the running scene (which also makes the dataPath that Dispose deletes)
+        Start();
         var go = new GameObject("Bar");
         go.SetActive(false);
         ((RectTransform)go.transform).sizeDelta = new Vector2(300f, 20f);
