@@ -5,8 +5,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     public abstract class UnityEventBase { }
 
     public class UnityEvent : UnityEventBase
@@ -27,19 +25,6 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (var call in calls.ToArray())
-            {
-                call(arg0);
-            }
-        }
-    }
+    /// <summary>Base of the game's typed events; nothing adds listeners to them.</summary>
+    public class UnityEvent<T0> : UnityEventBase { }
 }
