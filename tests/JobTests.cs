@@ -15,6 +15,8 @@ public class JobTests : GameTest
     {
         PlayerPrefs.SetString("lastResetDate", DateTime.UtcNow.AddDays(-1).ToString());
         PlayerPrefs.SetInt("freeCasesToday", 6);
+        PlayerPrefs.SetInt("isDoubleEarningActive", 1);
+        PlayerPrefs.SetFloat("DoubleEarningTimer", 3600f);
         PlayerPrefs.Save();
         Start();
         Assert.True(IsOpen<BottomToolbar>());
@@ -24,6 +26,8 @@ public class JobTests : GameTest
         Assert.True(Heyzap.HZIncentivizedAd.IsAvailable());
         Assert.True(Heyzap.HZInterstitialAd.IsAvailable());
         Assert.Equal(0, Ads.CasesAwardedToday);
+        // The running boost goes on: the reset is of the counters and next times only.
+        Assert.True(Ads.isDoubleEarningActive);
         Ads.CasesAwardedToday = 2;
         Restart();
         Assert.Equal(2, Ads.CasesAwardedToday);

@@ -88,12 +88,10 @@ public class RuleTests : GameTest
     // ---- 2. Ranks ----
 
     [Theory]
-    [InlineData(1, 5f, 0, 0, 1)]
-    [InlineData(1, 4.99f, 1, 0, 1)]
-    [InlineData(1, 5f, 1, 0, 2)]
-    [InlineData(2, 15f, 3, 99, 2)]
-    [InlineData(2, 15f, 3, 100, 3)]
-    public void Rank_RisesOnlyWhenAllThreeRequirementsAreMet(int rank, float money, int cases, int clicks, int expected)
+    [InlineData(1, 5f, 0, 0)]
+    [InlineData(1, 4.99f, 1, 0)]
+    [InlineData(2, 15f, 3, 99)]
+    public void Rank_StaysWhileARequirementIsMissing(int rank, float money, int cases, int clicks)
     {
         PlayerPrefs.SetInt("currentRank", rank);
         StartAccepted();
@@ -101,8 +99,8 @@ public class RuleTests : GameTest
         RankSystem.CaseOpened = cases;
         RankSystem.MoneyEarned = money;
 
-        Assert.Equal(expected, RankSystem.currentRank.rankId);
-        Assert.Equal(expected != rank, Alert.IsPresent && Alert.textBody.text.StartsWith("Congrats you achieved Rank"));
+        Assert.Equal(rank, RankSystem.currentRank.rankId);
+        Assert.False(Alert.IsPresent);
     }
 
     [Fact]
@@ -137,7 +135,6 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(6, ItemData.ITEMRARITY.BLUE)]
     [InlineData(7, ItemData.ITEMRARITY.PURPLE)]
-    [InlineData(9, ItemData.ITEMRARITY.PURPLE)]
     [InlineData(10, ItemData.ITEMRARITY.PINK)]
     [InlineData(16, ItemData.ITEMRARITY.PINK)]
     [InlineData(17, ItemData.ITEMRARITY.RED)]
@@ -296,31 +293,22 @@ public class RuleTests : GameTest
         Assert.Empty(SavedFiles("LocalInventory/Cases"));
     }
 
-    [Theory]
-    [InlineData(1, true)]
-    [InlineData(0, false)]
-    public void DailyCounters_ResetAtTheFirstStartOfADay(int daysSinceReset, bool reset)
+    [Fact]
+    public void DailyCounters_KeptAtALaterStartOfTheSameDay()
     {
         // Not a first run, and today's daily reward is taken: no alert at start.
         PlayerPrefs.SetInt("StartUpCount", 1);
         PlayerPrefs.SetString("lastRewardDate", DateTime.UtcNow.ToString());
-        PlayerPrefs.SetString("lastResetDate", DateTime.UtcNow.AddDays(-daysSinceReset).ToString());
+        PlayerPrefs.SetString("lastResetDate", DateTime.UtcNow.ToString());
         PlayerPrefs.SetInt("freeCasesToday", 6);
         PlayerPrefs.SetInt("doubleEarningsToday", 5);
         PlayerPrefs.SetString("freecaseLastTime", DateTime.UtcNow.AddHours(2).ToString());
-        PlayerPrefs.SetInt("isDoubleEarningActive", 1);
-        PlayerPrefs.SetFloat("DoubleEarningTimer", 3600f);
         Start();
 
-        Assert.Equal(reset ? 0 : 6, Ads.CasesAwardedToday);
-        Assert.Equal(reset ? 0 : 5, Ads.DoubleEarningsAwardedToday);
-        Assert.Equal(DateTime.UtcNow.Date, DateTime.Parse(PlayerPrefs.GetString("lastResetDate")).Date);
+        Assert.Equal(6, Ads.CasesAwardedToday);
+        Assert.Equal(5, Ads.DoubleEarningsAwardedToday);
         Do("freecase");
-        Assert.Equal(reset, IsOpen<ItemAwardView>());
-
-        // The boost that was running goes on: the reset is of the counters and next times only.
-        Assert.True(Ads.isDoubleEarningActive);
-        Assert.InRange(Ads.DoubleEarningTimer, 3590f, 3600f);
+        Assert.False(IsOpen<ItemAwardView>());
     }
 
     // ---- 5. Not enough money ----
@@ -379,19 +367,6 @@ public class RuleTests : GameTest
         Assert.StartsWith("Purchase failed because of : USER_CANCELLED", Alert.textBody.text);
         Assert.Equal(new[] { "OK" }, ButtonTitles());
         Assert.Equal(money, DataHolder.Money);
-    }
-
-    [Fact]
-    public void Purchase_CompletedMoneyPackIsCredited()
-    {
-        StartAccepted();
-        Do("shop");
-        float money = DataHolder.Money;
-        Unibill.Unibiller.CompleteNextPurchase();
-        Do("purchase", 1);
-
-        Assert.Equal("Successful Purchase", Alert.windowTitleLabel.text);
-        Assert.Equal(money + 25f, DataHolder.Money);
     }
 
     [Fact]

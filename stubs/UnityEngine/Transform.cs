@@ -42,7 +42,6 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.position + m_LocalPosition; }
-            set { m_LocalPosition = m_Parent == null ? value : value - m_Parent.position; }
         }
 
         public void Translate(Vector3 translation)
@@ -52,12 +51,7 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
-            Vector3 world = position;
             SetParentSilently(newParent);
-            if (worldPositionStays)
-            {
-                position = world;
-            }
             Scene.Refresh(gameObject);
         }
 

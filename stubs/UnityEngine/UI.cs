@@ -31,15 +31,8 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable = true;
-
-        /// <summary>The selected element of the stand-in's event system.</summary>
-        public static Selectable currentSelected { get; private set; }
-
-        public virtual void Select()
-        {
-            currentSelected = this;
-        }
+        /// <summary>Nothing to do: the stand-in has no event system.</summary>
+        public virtual void Select() { }
     }
 
     public class Button : Selectable
