@@ -20,9 +20,8 @@ public class CaseShopButton : MonoBehaviour
 	}
 
 	public void BuyCase(){
-		// Affordability is compared against the unrounded markup, while the charge below uses the
-		// rounded price.
-		if(DataHolder.Money < (cdata.casePrice*1.1f)){
+		// Affordability is compared against the rounded price that is charged below.
+		if(DataHolder.Money < (float)roundedPrice){
 			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
 				if(arg2 == 1){
 					ZALVITIASingletonBase<CaseShopViewController>.Instance.CloseViewController();

@@ -77,9 +77,9 @@ public class ZALVITIAAlertViewController : FMGUIViewController<ZALVITIAAlertView
 		}
 		//if there is just one button its the master prefab (you cant delete the master prefab or it will return null references)
 		else if (buttonCount == 1) {
-			// The single master button also closes the view on click; this listener is added on
-			// every one-button call.
-			masterButtonPrefab.onClick.AddListener (() => {CloseViewController (true);});
+			// The single master button also closes the view on click, without the animation that
+			// would kill other tweens; this listener is added on every one-button call.
+			masterButtonPrefab.onClick.AddListener (() => {CloseViewController (false);});
 		}
 	
 	
@@ -121,11 +121,12 @@ public class ZALVITIAAlertViewController : FMGUIViewController<ZALVITIAAlertView
 					int btnIndex = i;
 					
 					UnityEngine.Events.UnityAction del = null;
-					// Callback runs before the view closes; the listener then removes itself so a
-					// reused master button does not fire old callbacks.
+					// The view closes before the callback, so an alert the callback presents stays;
+					// the listener then removes itself so a reused master button does not fire old
+					// callbacks.
 					del = () => {
-						callback (btn, btnIndex);
 						CloseViewController (false);
+						callback (btn, btnIndex);
 						btn.onClick.RemoveListener (del);
 					};
 				

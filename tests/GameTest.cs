@@ -98,6 +98,12 @@ public abstract class GameTest : IDisposable
         get { return ZALVITIASingletonBase<AdManager>.Instance; }
     }
 
+    /// <summary>A case saved in the player's inventory.</summary>
+    protected static void SaveCase(string name)
+    {
+        new ORJsonSerializer<LocalCase>().SerializeData(name, "LocalInventory/Cases", new LocalCase { name = name });
+    }
+
     /// <summary>The files saved in that folder of persistentDataPath.</summary>
     protected string[] SavedFiles(string folder)
     {

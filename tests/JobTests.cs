@@ -388,9 +388,4 @@ public class JobTests : GameTest
         Do("inventory");
         Assert.Single(ZALVITIASingletonBase<InventoryViewController>.Instance.caseContent.GetComponentsInChildren<CaseIcon>());
     }
-
-    private static void SaveCase(string name)
-    {
-        new ORJsonSerializer<LocalCase>().SerializeData(name, "LocalInventory/Cases", new LocalCase { name = name });
-    }
 }

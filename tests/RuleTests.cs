@@ -85,6 +85,25 @@ public class RuleTests : GameTest
         Assert.Equal(won.skinName, Assert.Single(icons).skinNameLabel.text);
     }
 
+    [Fact]
+    public void Reel_AnAlertAnsweredDuringTheSpinLeavesTheAward()
+    {
+        SaveCase("Alpha Case");
+        StartAccepted();
+        // Silver II's money is met: the case counted on Open raises the rank as the reel starts.
+        RankSystem.MoneyEarned = 5f;
+        Do("inventory");
+        Do("open", 0);
+        Do("alert", 1);
+        Do("spin");
+        Assert.StartsWith("Congrats you achieved Rank", Alert.textBody.text);
+        Do("alert", 0);
+        Program.Run(10f);
+
+        Assert.True(IsOpen<ItemAwardView>());
+        Assert.Single(SavedFiles("LocalInventory/Skins"));
+    }
+
     // ---- 2. Ranks ----
 
     [Theory]
@@ -128,6 +147,24 @@ public class RuleTests : GameTest
         Assert.Equal("Silver III", ranks.currentRankName.text);
         Assert.Equal("Silver IV", ranks.nextRankName.text);
         Assert.Equal(3, PlayerPrefs.GetInt("currentRank"));
+    }
+
+    [Fact]
+    public void Rank_UpAlertRaisedByASaleStaysOnScreen()
+    {
+        SaveCase("Alpha Case");
+        StartAccepted();
+        RankSystem.CaseOpened = 1;
+        RankSystem.MoneyEarned = 3f;
+        Do("inventory");
+        Do("sellcase", 0);
+        Do("alert", 1);
+
+        Assert.True(Alert.IsPresent);
+        Assert.Equal("Congrats you achieved Rank: \nSilver II", Alert.textBody.text);
+        Assert.Equal(new[] { "OK" }, ButtonTitles());
+        Assert.Equal(12f, DataHolder.Money);
+        Assert.Empty(SavedFiles("LocalInventory/Cases"));
     }
 
     // ---- 3. The daily skin ----
@@ -320,7 +357,7 @@ public class RuleTests : GameTest
     public void NotEnoughMoney_OffersTheShopAndChargesNothing(string what)
     {
         StartAccepted();
-        new ORJsonSerializer<LocalCase>().SerializeData("Alpha Case", "LocalInventory/Cases", new LocalCase { name = "Alpha Case" });
+        SaveCase("Alpha Case");
         // Below every case price (2.2+), key price (1.5+) and first perk level (5).
         DataHolder.Money = 1f;
         if (what == "perk")
@@ -351,6 +388,20 @@ public class RuleTests : GameTest
         Assert.Equal(1f, DataHolder.Money);
         Assert.Single(SavedFiles("LocalInventory/Cases"));
         Assert.Equal(0, PlayerPrefs.GetInt("perkLevelHackSpeed"));
+    }
+
+    [Fact]
+    public void CaseShop_MoneyEqualToTheShownPriceBuys()
+    {
+        StartAccepted();
+        DataHolder.Money = 3.3f;
+        Do("inventory");
+        Do("caseshop");
+        Do("buy", 2);
+        Do("alert", 1);
+
+        Assert.Equal("Delta Case", ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text);
+        Assert.Equal(0f, DataHolder.Money);
     }
 
     // ---- 6. Billing ----
