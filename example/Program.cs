@@ -69,7 +69,7 @@ public static class Program
     /// </summary>
     public static string Command(string name, int n)
     {
-        var toolbar = ZALVITIASingletonBase<BottomToolbar>.Instance;
+        string why;
         switch (name)
         {
             case "hack":
@@ -77,10 +77,8 @@ public static class Program
             case "perks":
             case "shop":
             case "ranks":
-                if (!toolbar.IsPresent)
-                {
-                    return "The toolbar is not shown yet.";
-                }
+                var toolbar = Tappable<BottomToolbar>("toolbar", out why);
+                if (toolbar == null) return why;
                 if (name == "hack") ZALVITIASingletonBase<MainMenuViewController>.Instance.PresentViewController();
                 if (name == "inventory") toolbar.OpenInventory();
                 if (name == "perks") toolbar.OpenPerks();
@@ -92,59 +90,69 @@ public static class Program
             case "cases":
             case "skins":
             case "caseshop":
-                var inventory = Present<InventoryViewController>();
-                if (inventory == null) return "The inventory is not open.";
+                var inventory = Tappable<InventoryViewController>("inventory", out why);
+                if (inventory == null) return why;
                 if (name == "cases") inventory.FilterCases();
                 if (name == "skins") inventory.FilterSkins();
                 if (name == "caseshop") inventory.OpenCaseShop();
                 break;
             case "buy":
-                var shopButton = Pick(Present<CaseShopViewController>(), n, s => s.content.GetComponentsInChildren<CaseShopButton>());
-                if (shopButton == null) return "No case " + n + " in an open case shop.";
+                var caseShop = Tappable<CaseShopViewController>("case shop", out why);
+                if (caseShop == null) return why;
+                var shopButton = Pick(caseShop, n, s => s.content.GetComponentsInChildren<CaseShopButton>());
+                if (shopButton == null) return "No case " + n + " in the case shop.";
                 shopButton.BuyCase();
                 break;
             case "sellcase":
             case "open":
-                var caseIcon = Pick(Present<InventoryViewController>(), n, v => v.caseContent.GetComponentsInChildren<CaseIcon>());
+                var caseList = Tappable<InventoryViewController>("inventory", out why);
+                if (caseList == null) return why;
+                var caseIcon = Pick(caseList, n, v => v.caseContent.GetComponentsInChildren<CaseIcon>());
                 if (caseIcon == null) return "No case " + n + " in the inventory's case list.";
                 if (name == "open") caseIcon.OpenCase(); else caseIcon.SellCase();
                 break;
             case "sellskin":
-                var skinIcon = Pick(Present<InventoryViewController>(), n, v => v.skinContent.GetComponentsInChildren<SkinIcon>());
+                var skinList = Tappable<InventoryViewController>("inventory", out why);
+                if (skinList == null) return why;
+                var skinIcon = Pick(skinList, n, v => v.skinContent.GetComponentsInChildren<SkinIcon>());
                 if (skinIcon == null) return "No skin " + n + " in the inventory's skin list.";
                 skinIcon.SellSkin();
                 break;
             case "spin":
-                var opening = Present<CaseOpeningViewController>();
-                if (opening == null || !opening.hideOverlay.activeSelf) return "No case is waiting to be opened.";
+                var opening = Tappable<CaseOpeningViewController>("case reel", out why);
+                if (opening == null) return why;
+                if (!opening.hideOverlay.activeSelf) return "No case is waiting to be opened.";
                 opening.OpenCaseBtnPressed();
                 break;
             case "upgrade":
-                var perk = Pick(Present<PerksViewController>(), n, p => p.perks);
-                if (perk == null) return "No perk " + n + " on an open perks screen.";
+                var perks = Tappable<PerksViewController>("perks screen", out why);
+                if (perks == null) return why;
+                var perk = Pick(perks, n, p => p.perks);
+                if (perk == null) return "No perk " + n + " on the perks screen.";
                 perk.UpgradePerk();
                 break;
             case "purchase":
-                var shop = Present<ShopViewController>();
-                if (shop == null || n < 0 || n >= Unibill.Unibiller.AllPurchasableItems.Length) return "No item " + n + " in an open shop.";
+                var shop = Tappable<ShopViewController>("shop", out why);
+                if (shop == null) return why;
+                if (n < 0 || n >= Unibill.Unibiller.AllPurchasableItems.Length) return "No item " + n + " in the shop.";
+                if (n == 5 && shop.removeAdsButton == null) return "There is no remove ads button: ads were removed.";
                 shop.PurchaseItem(n);
                 break;
             case "freecase":
-                ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForCase();
-                break;
             case "double":
-                ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForExtraEarning();
-                break;
             case "rate":
-                var menu = ZALVITIASingletonBase<MainMenuViewController>.Instance;
-                if (menu.rateGameBtn == null) return "There is no rate button.";
-                menu.OpenRateGame();
+                var menu = Tappable<MainMenuViewController>("main menu", out why);
+                if (menu == null) return why;
+                if (name == "rate" && menu.rateGameBtn == null) return "There is no rate button.";
+                if (name == "freecase") ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForCase();
+                if (name == "double") ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForExtraEarning();
+                if (name == "rate") menu.OpenRateGame();
                 break;
             case "ratenow":
             case "later":
             case "never":
-                var rate = Present<RateGameViewController>();
-                if (rate == null) return "The rate screen is not open.";
+                var rate = Tappable<RateGameViewController>("rate screen", out why);
+                if (rate == null) return why;
                 if (name == "ratenow") rate.RateGame();
                 if (name == "later") rate.Later();
                 if (name == "never") rate.NeverShowAgain();
@@ -155,7 +163,9 @@ public static class Program
                 button.onClick.Invoke();
                 break;
             case "close":
-                var top = (IViewController)Present<ZALVITIAAlertViewController>()
+                var alertShown = Present<ZALVITIAAlertViewController>();
+                if (alertShown != null && !alertShown.closeBtn.gameObject.activeSelf) return "This alert has no close button: answer it.";
+                var top = (IViewController)alertShown
                     ?? FMGUIManager.activeViewControllers.LastOrDefault(v => !v.StayOpen && !(v is MainMenuViewController));
                 if (top == null) return "There is no screen to close.";
                 top.CloseViewController();
@@ -183,6 +193,17 @@ public static class Program
     private static T Present<T>() where T : FMGUIViewController<T>, new()
     {
         return FMGUIManager.activeViewControllers.OfType<T>().FirstOrDefault();
+    }
+
+    /// <summary>
+    /// The open screen of that type if the player can tap it, else null and why: not open, or
+    /// turned off under a screen over it (an alert, the reel, the award).
+    /// </summary>
+    private static T Tappable<T>(string title, out string why) where T : FMGUIViewController<T>, new()
+    {
+        var view = Present<T>();
+        why = view == null ? "The " + title + " is not open." : view.IsInteractable ? null : "The " + title + " is under another screen.";
+        return why == null ? view : null;
     }
 
     private static TItem Pick<TView, TItem>(TView view, int index, Func<TView, TItem[]> items) where TView : class where TItem : class

@@ -370,6 +370,8 @@ public class JobTests : GameTest
         Do("alert", 0);
         Do("perks");
         Do("upgrade", 0);
+        Do("alert", 0);
+        Do("hack");
         Do("freecase");
         Do("close");
         RankSystem.ClickCount = 7;
