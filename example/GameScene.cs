@@ -68,7 +68,7 @@ public static class GameScene
     private static void BuildPrefabs()
     {
         var alert = Prefab<ZALVITIAAlertViewController>();
-        // Not animated: an alert's animation would kill the other screens' tweens, the reel's too.
+        // Not animated: an alert's animation would end the other screens' tweens, the reel's too.
         // It stays open until answered, whatever screen opens.
         alert.AnimateViewController = false;
         alert.stayOpen = true;
@@ -176,13 +176,11 @@ public static class GameScene
     }
 
     /// <summary>
-    /// A screen of the toolbar: it replaces the one open. Not animated, since an opening animation
-    /// kills the closing one of the screen it replaces.
+    /// A screen of the toolbar: it replaces the one open.
     /// </summary>
     private static void Toolbar<T>(FMGUIViewController<T> screen) where T : FMGUIViewController<T>, new()
     {
         screen.closeOtherActiveViewControllers = true;
-        screen.AnimateViewController = false;
     }
 
     private static Perk AddPerk(PerksViewController perks, Perk.PerkType type, float[] values, float[] prices)

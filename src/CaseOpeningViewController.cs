@@ -37,6 +37,8 @@ public class CaseOpeningViewController : FMGUIViewController<CaseOpeningViewCont
     private Vector2 scrollPreviousPos;
     public float scrollingTime = 7.5f;
     public float scrollSpeed = 150f;
+    // One generator for all draws; ones made in the same moment would repeat their rolls.
+    private static readonly System.Random random = new System.Random();
 
     void Start()
     {
@@ -57,8 +59,7 @@ public class CaseOpeningViewController : FMGUIViewController<CaseOpeningViewCont
     public ItemData GetRandomItem()
     {
         ItemData retVal = null;
-        var r = new System.Random();
-        double x = r.NextDouble() * 100.0; // (e.g. 25.324%)
+        double x = random.NextDouble() * 100.0; // (e.g. 25.324%)
 
         bool found = false;
         for ( int i = 0; i < dropchances.Length; i++ )
@@ -67,24 +68,25 @@ public class CaseOpeningViewController : FMGUIViewController<CaseOpeningViewCont
             {
                 // The tier is found by comparing threshold values, so the four constants must stay
                 // distinct.
-                if (dropchances[i] == purpleDropChance)
+                // A tier with no items leaves retVal null, and the roll falls to blue.
+                if (dropchances[i] == purpleDropChance && currentCase.Purple.Count > 0)
                 {
                     retVal = currentCase.Purple[UnityEngine.Random.Range(0, currentCase.Purple.Count)];
                 }
-                else if (dropchances[i] == pinkDropChance)
+                else if (dropchances[i] == pinkDropChance && currentCase.Pink.Count > 0)
                 {
                     retVal = currentCase.Pink[UnityEngine.Random.Range(0, currentCase.Pink.Count)];
                 }
-                else if (dropchances[i] == goldDropChance)
+                else if (dropchances[i] == goldDropChance && currentCase.Gold.Count > 0)
                 {
                     retVal = currentCase.Gold[UnityEngine.Random.Range(0, currentCase.Gold.Count)];
                 }
-                else if (dropchances[i] == redDropChance)
+                else if (dropchances[i] == redDropChance && currentCase.Red.Count > 0)
                 {
                     retVal = currentCase.Red[UnityEngine.Random.Range(0, currentCase.Red.Count)];
                 }
 
-                found = true;
+                found = retVal != null;
                 break;
             }
         }
@@ -131,15 +133,14 @@ public class CaseOpeningViewController : FMGUIViewController<CaseOpeningViewCont
         audiosource.PlayOneShot(openingSound);
         hideOverlay.SetActive(false);
 
-        // Overwrites scrollingTime, so each opening randomizes within ±1 s of the previous
-        // duration; e.g. 7.5 gives 6.5–8.5.
-        scrollingTime = UnityEngine.Random.Range(scrollingTime - 1, scrollingTime + 1);
+        // Each opening randomizes within ±1 s of scrollingTime; e.g. 7.5 gives 6.5–8.5.
+        float duration = UnityEngine.Random.Range(scrollingTime - 1, scrollingTime + 1);
 
         isScrolling = true;
         indicator.gameObject.SetActive(true);
         scrollSpeed = 1000f;
         // Speed eases from 1000 to 0; the item under the indicator when it stops is the award.
-        DOTween.To(() => scrollSpeed, x => scrollSpeed = x, 0f, scrollingTime).SetEase(Ease.InOutCirc).OnComplete(ScrollingFinished);
+        DOTween.To(() => scrollSpeed, x => scrollSpeed = x, 0f, duration).SetEase(Ease.InOutCirc).OnComplete(ScrollingFinished);
     }
 
     void ScrollingFinished()

@@ -21,9 +21,9 @@ public class CaseShopViewController : FMGUIViewController<CaseShopViewController
             btn.transform.SetParent(content,false);
         }
 
-        // Three buttons per 240-high row in integer math; e.g. 7 cases gives 7 / 3 = 2 rows,
-        // height 480.
-        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 240 * (Inventory.Cases.Count / 3));
+        // Three buttons per 240-high row, a partial row counted; e.g. 7 cases gives 3 rows,
+        // height 720.
+        content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 240 * ((Inventory.Cases.Count + 2) / 3));
 
     }   
 }

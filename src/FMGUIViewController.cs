@@ -66,12 +66,12 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
 
     public void SetInteraction(bool enable)
     {
-        SetInteraction(enable, true);
+        SetInteraction(enable, !enable);
     }
 
     /// <summary>
-    /// hide is independent of enable. The one-argument overload always disables the canvas, even
-    /// when enabling interaction.
+    /// hide is independent of enable. The one-argument overload hides the canvas only when it
+    /// disables interaction.
     /// </summary>
     public void SetInteraction(bool enable, bool hide) {
         if (m_canvasgroup != null) {
@@ -227,8 +227,11 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
             AddOrRemoveSubview(this as T);
         }
         else if(allowMultipleInstances){
+            // The clone is presented as a single instance, so it joins subViews and gets the state.
             T vc = Instantiate(this) as T;
-            AddOrRemoveSubview(vc);
+            vc.allowMultipleInstances = false;
+            vc.PresentViewController(withAnimation, finishedCallback);
+            return;
         }
         else
         {
@@ -241,13 +244,20 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
         // it up from zero.
         SetViewState(true);
 
-        // Without animation, finishedCallback is not invoked.
+        // Without animation, the view is set to full scale, which an animated close may have left
+        // at zero, and finishedCallback is invoked at once.
         if (withAnimation) {
             DefaultOpenAnimation(() => {
                 if (finishedCallback != null) {
                     finishedCallback();
                 }
             });
+        }
+        else {
+            ParentUIElement.localScale = Vector3.one;
+            if (finishedCallback != null) {
+                finishedCallback();
+            }
         }
     }
 
@@ -265,9 +275,9 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
         this.CloseViewController(withAnimation, null);
     }
     public virtual void CloseViewController(bool withAnimation, Action finishedCallback) {
-        // Closing a controller that is not present does nothing, so OnDisable after a close is a
-        // no-op.
-        if (!IsPresent) {
+        // Closing a controller that is not present, or whose close is already under way, does
+        // nothing, so OnDisable after a close is a no-op.
+        if (!IsPresent || !subViews.Contains(this as T)) {
             return;
         }
 
@@ -377,9 +387,9 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
     }
     protected virtual void DefaultOpenAnimation(TweenCallback finishedCallback) {
 
-        // Stops every running tween, including other controllers' animations. Killed tweens do not
-        // run their OnComplete.
-        DG.Tweening.DOTween.KillAll();
+        // Ends every running tween, including other controllers' animations: each jumps to its end
+        // and runs its OnComplete, so a closing controller is still set closed.
+        DG.Tweening.DOTween.KillAll(true);
 
         // Always grows from zero to full scale, whatever scale was left by the last close.
         if (ParentUIElement.localScale != Vector3.zero)
@@ -401,7 +411,8 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
     }
     protected virtual void DefaultCloseAnimation(TweenCallback finishedCallback) {
 
-        DG.Tweening.DOTween.KillAll();
+        // Ends every running tween as the opening animation does.
+        DG.Tweening.DOTween.KillAll(true);
 
         // Shrinks from the current scale to zero over 0.25 s.
         var tween = DG.Tweening.DOTween.To(() => { return ParentUIElement.localScale; },

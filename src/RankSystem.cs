@@ -54,8 +54,9 @@ public class RankSystem : MonoBehaviour
 	
     public static Rank NextRank
     {
-        // With 1-based ids, slot rankId holds the rank after the current one.
-        get { return Ranks[ currentRank.rankId ]; }
+        // With 1-based ids, slot rankId holds the rank after the current one; the top rank is its
+        // own next rank.
+        get { return Ranks[ Math.Min(currentRank.rankId, Ranks.Length - 1) ]; }
     }
 
     public static event Action<Rank> ERankUpgraded;
@@ -150,8 +151,8 @@ public class RankSystem : MonoBehaviour
     private static void CheckForRankUprade()
     {
         // All three requirements of the next rank must be met; one call gains at most one rank
-        // even if several are satisfied.
-        if (ClickCount >= NextRank.clicksCountRequirement && CaseOpened >= NextRank.casesOpenedRequirement && MoneyEarned >= NextRank.moneyRequirement)
+        // even if several are satisfied. The top rank has none left to gain.
+        if (NextRank != currentRank && ClickCount >= NextRank.clicksCountRequirement && CaseOpened >= NextRank.casesOpenedRequirement && MoneyEarned >= NextRank.moneyRequirement)
         {
             ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("Congrats you achieved Rank: \n" + NextRank.name);
             UpgradeRank();

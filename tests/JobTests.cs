@@ -114,9 +114,14 @@ public class JobTests : GameTest
     public void Job07_BuyCase()
     {
         Start();
+        // A fourth case in the data adds a second row of buttons to the shop's content.
+        string alpha = File.ReadAllText(Path.Combine(dataPath, "Cases", "AlphaCase.json"));
+        File.WriteAllText(Path.Combine(dataPath, "Cases", "EchoCase.json"), alpha.Replace("Alpha Case", "Echo Case"));
+        Restart();
         Do("alert", 0);
         Do("inventory");
         Do("caseshop");
+        Assert.Equal(480f, ZALVITIASingletonBase<CaseShopViewController>.Instance.content.sizeDelta.y);
         string shop = Program.Screen();
         Assert.Contains("#0 Alpha Case | $2.2", shop);
         Assert.Contains("#1 Bravo Case | $2.75", shop);

@@ -104,6 +104,18 @@ public class RuleTests : GameTest
         Assert.Single(SavedFiles("LocalInventory/Skins"));
     }
 
+    [Fact]
+    public void Reel_ATierWithNoItemsFallsToBlue()
+    {
+        StartAccepted();
+        var reel = OpenReel("Alpha Case");
+        reel.currentCase = new Case { Blue = Inventory.Cases["Alpha Case"].Blue };
+        for (int i = 0; i < 200; i++)
+        {
+            Assert.Equal(ItemData.ITEMRARITY.BLUE, reel.GetRandomItem().rarity);
+        }
+    }
+
     // ---- 2. Ranks ----
 
     [Theory]
@@ -147,6 +159,18 @@ public class RuleTests : GameTest
         Assert.Equal("Silver III", ranks.currentRankName.text);
         Assert.Equal("Silver IV", ranks.nextRankName.text);
         Assert.Equal(3, PlayerPrefs.GetInt("currentRank"));
+
+        // The top rank is its own next rank, and no check raises it further.
+        for (int id = 4; id <= 19; id++)
+        {
+            RankSystem.MoneyEarned = 100000f;
+        }
+        Assert.Equal("Congrats you achieved Rank: \nThe Global Elite", Alert.textBody.text);
+        Do("alert", 0);
+        RankSystem.MoneyEarned = 100000f;
+        Assert.False(Alert.IsPresent);
+        Assert.Equal(18, RankSystem.currentRank.rankId);
+        Assert.Equal("The Global Elite", ranks.nextRankName.text);
     }
 
     [Fact]
@@ -521,6 +545,30 @@ public class RuleTests : GameTest
             Assert.Equal(new[] { i }, pressed);
             Assert.False(Alert.IsPresent);
         }
+    }
+
+    // ---- 9. Screens ----
+
+    [Fact]
+    public void Screen_PresentedWithoutAnimationIsWholeAndCallsBack()
+    {
+        StartAccepted();
+        var inventory = ZALVITIASingletonBase<InventoryViewController>.Instance;
+        Do("inventory");
+        Do("close");
+        bool called = false;
+        inventory.PresentViewController(false, () => called = true);
+        Assert.True(called);
+        Assert.Equal(Vector3.one, inventory.ParentUIElement.localScale);
+        inventory.SetInteraction(true);
+        Assert.True(inventory.IsVisible);
+
+        // With several instances allowed, a clone opens and the original stays closed.
+        var shop = ZALVITIASingletonBase<ShopViewController>.Instance;
+        shop.allowMultipleInstances = true;
+        shop.PresentViewController();
+        Assert.False(shop.IsPresent);
+        Assert.True(IsOpen<ShopViewController>());
     }
 
     // ---- Helpers ----

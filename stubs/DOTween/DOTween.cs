@@ -57,10 +57,20 @@ namespace DG.Tweening
                 e => setter(e >= 1f ? endValue : from + (endValue - from) * e)));
         }
 
-        // Killed tweens stop where they are and never run OnComplete.
-        public static void KillAll()
+        // Killed tweens stop where they are and never run OnComplete, unless complete is true:
+        // then each first jumps to its end value and runs its OnComplete.
+        public static void KillAll(bool complete = false)
         {
+            Tweener[] killed = running.ToArray();
             running.Clear();
+            if (complete)
+            {
+                foreach (Tweener tween in killed)
+                {
+                    tween.Advance(float.MaxValue);
+                    tween.Complete();
+                }
+            }
         }
 
         // Kills every tween; the stand-in keeps no other state to reset.

@@ -47,8 +47,10 @@ namespace Newtonsoft.Json.Utilities
 			{
 				if (_store == null)
 				{
-					_store = new Dictionary<TKey, TValue>();
-					_store[key] = value;
+					// Filled before it is published, as the copy below is
+					Dictionary<TKey, TValue> store = new Dictionary<TKey, TValue>();
+					store[key] = value;
+					_store = store;
 				}
 				else
 				{
