@@ -68,11 +68,11 @@ public class InventoryViewController : FMGUIViewController<InventoryViewControll
         {
             for (int i = 0; i < parsedLocalCases.Count; i++)
             {
-                var grab = Inventory.Cases[parsedLocalCases[i].name];
+                var savedCase = Inventory.Cases[parsedLocalCases[i].name];
 
-                grab.dataFullPath = parsedLocalCases[i].dataFullPath;
+                savedCase.dataFullPath = parsedLocalCases[i].dataFullPath;
 
-                localCases.Add(grab);
+                localCases.Add(savedCase);
             }
         }
 

@@ -30,8 +30,8 @@ public class ItemAwardView : FMGUIViewController<ItemAwardView>
         LocalCase caseToWrite = new LocalCase();
         caseToWrite.name = withCaseData.caseName;
 
-        var beetleLocalCaseSerializer = new ORJsonSerializer<LocalCase>();
-        beetleLocalCaseSerializer.SerializeData(withCaseData.caseName, "LocalInventory/Cases", caseToWrite);
+        var localCaseSerializer = new ORJsonSerializer<LocalCase>();
+        localCaseSerializer.SerializeData(withCaseData.caseName, "LocalInventory/Cases", caseToWrite);
     }
 
     protected override void OnViewControllerClosed()
@@ -62,8 +62,8 @@ public class ItemAwardView : FMGUIViewController<ItemAwardView>
         Debug.Log("PresentViewController knife knifetypename: " + knifeTypeName);
         skinToWrite.rarity = withItemData.rarity;
 
-        var beetleLocalSkinSerializer = new ORJsonSerializer<LocalSkin>();
-        beetleLocalSkinSerializer.SerializeData("Knife_" + withItemData.skinName, "LocalInventory/Skins", skinToWrite);
+        var localSkinSerializer = new ORJsonSerializer<LocalSkin>();
+        localSkinSerializer.SerializeData("Knife_" + withItemData.skinName, "LocalInventory/Skins", skinToWrite);
     }
 
     public void PresentViewController(ItemData withItemData, string parentCaseName)
@@ -78,8 +78,8 @@ public class ItemAwardView : FMGUIViewController<ItemAwardView>
         skinToWrite.parentContainerName = parentCaseName;
         skinToWrite.rarity = withItemData.rarity;
 
-        var beetleLocalSkinSerializer = new ORJsonSerializer<LocalSkin>();
-        beetleLocalSkinSerializer.SerializeData(withItemData.weaponType + "_" + withItemData.skinName,
+        var localSkinSerializer = new ORJsonSerializer<LocalSkin>();
+        localSkinSerializer.SerializeData(withItemData.weaponType + "_" + withItemData.skinName,
             "LocalInventory/Skins", skinToWrite);
     }
 }

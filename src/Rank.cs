@@ -26,8 +26,8 @@ public class Rank
             if (_image == null)
             {
                 Texture2D texture = new Texture2D(2, 2);
-                byte[] maskingData = Convert.FromBase64String(base64imgData);
-                texture.LoadImage(maskingData);
+                byte[] imageData = Convert.FromBase64String(base64imgData);
+                texture.LoadImage(imageData);
                 this._image = texture;
             }
 

@@ -82,7 +82,7 @@ public class RankSystem : MonoBehaviour
             PlayerPrefs.Save();
             // Money and case setters re-check rank requirements, while the ClickCount setter does
             // not, so new clicks count only at the next money or case change.
-            CheckForRankUprade();
+            CheckForRankUpgrade();
         }
     }
 
@@ -122,7 +122,7 @@ public class RankSystem : MonoBehaviour
             _caseOpened = value;
             PlayerPrefs.SetInt("CaseOpened", _caseOpened);
             PlayerPrefs.Save();
-            CheckForRankUprade();
+            CheckForRankUpgrade();
         }
     }
 
@@ -148,7 +148,7 @@ public class RankSystem : MonoBehaviour
             ERankUpgraded(currentRank); 
     }
 
-    private static void CheckForRankUprade()
+    private static void CheckForRankUpgrade()
     {
         // All three requirements of the next rank must be met; one call gains at most one rank
         // even if several are satisfied. The top rank has none left to gain.
