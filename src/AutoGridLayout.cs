@@ -49,8 +49,6 @@ public class AutoGridLayout : GridLayoutGroup
         // padding gives (320 - 20) / 3 = 100.
         float width = rectTransform.rect.width - (column - 1) * spacing.x - (padding.right + padding.left);
 
-        Vector2 cellsize = new Vector2(width / column, height / row);
-
-        cellSize = cellsize;
+        cellSize = new Vector2(width / column, height / row);
     }
 }

@@ -11,7 +11,7 @@ public class CaseShopButton : MonoBehaviour
 
 	public void InitWithData(Case data){
 		cdata = data;
-		caseImage.sprite = UnityEngine.Sprite.Create(data.icons.CaseIconImage,new Rect(0,0,data.icons.CaseIconImage.width,data.icons.CaseIconImage.height),Vector2.one/2); 
+		caseImage.sprite = Sprite.Create(data.icons.CaseIconImage,new Rect(0,0,data.icons.CaseIconImage.width,data.icons.CaseIconImage.height),Vector2.one/2); 
 		nameLabel.text = data.caseName;
 		 // Shop price is the case price plus a 10% markup, rounded to cents: casePrice 2.5 gives
 		 // 2.75.

@@ -156,7 +156,7 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
             return;
         }
 
-        DG.Tweening.DOTween.Init(true, true, DG.Tweening.LogBehaviour.Default);
+        DOTween.Init(true, true, LogBehaviour.Default);
 
         CacheComponents();
         SetCanvasModes(scaleMode, rendermode, pixelPerfect);
@@ -389,7 +389,7 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
 
         // Ends every running tween, including other controllers' animations: each jumps to its end
         // and runs its OnComplete, so a closing controller is still set closed.
-        DG.Tweening.DOTween.KillAll(true);
+        DOTween.KillAll(true);
 
         // Always grows from zero to full scale, whatever scale was left by the last close.
         if (ParentUIElement.localScale != Vector3.zero)
@@ -397,7 +397,7 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
             ParentUIElement.localScale = Vector3.zero;
         }
         
-        var tween = DG.Tweening.DOTween.To(() => { return ParentUIElement.localScale;},
+        var tween = DOTween.To(() => { return ParentUIElement.localScale;},
             x => ParentUIElement.localScale = x, Vector3.one, .25f);
 
         if (finishedCallback != null) {
@@ -412,10 +412,10 @@ public class FMGUIViewController<T> : ZALVITIASingletonBase<T>, IViewController 
     protected virtual void DefaultCloseAnimation(TweenCallback finishedCallback) {
 
         // Ends every running tween as the opening animation does.
-        DG.Tweening.DOTween.KillAll(true);
+        DOTween.KillAll(true);
 
         // Shrinks from the current scale to zero over 0.25 s.
-        var tween = DG.Tweening.DOTween.To(() => { return ParentUIElement.localScale; },
+        var tween = DOTween.To(() => { return ParentUIElement.localScale; },
             x => ParentUIElement.localScale = x, Vector3.zero, .25f);
         if (finishedCallback != null) {
             tween.OnComplete(finishedCallback);

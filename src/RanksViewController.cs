@@ -62,7 +62,7 @@ public class RanksViewController : FMGUIViewController<RanksViewController>
         var colorToUse = RankSystem.MoneyEarned >= RankSystem.NextRank.moneyRequirement ? greenColor : whiteColor;
         moneyRequiredLabel.text = colorToUse + string.Format("{0:0.00}", RankSystem.MoneyEarned) + "/"
                                   + RankSystem.NextRank.moneyRequirement + "</color>";
-        colorToUse = RankSystem.ClickCount >= (long)RankSystem.NextRank.clicksCountRequirement
+        colorToUse = RankSystem.ClickCount >= RankSystem.NextRank.clicksCountRequirement
             ? greenColor
             : whiteColor;
         tapcountRequiredLabel.text = colorToUse + RankSystem.ClickCount + "/"

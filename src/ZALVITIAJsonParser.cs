@@ -81,8 +81,7 @@ public class ZALVITIAJsonParser<T>
 			return null;
 		}
 
-		string fixedFolderName = string.Format("{0}/{1}", Application.persistentDataPath, FolderName);
-		fixedFolderName = AndroidDataPathHelper.persistentDataPathInternal + "/" + FolderName;
+		string fixedFolderName = AndroidDataPathHelper.persistentDataPathInternal + "/" + FolderName;
 		if (Directory.Exists(fixedFolderName) && Directory.GetFiles(fixedFolderName).Length > 0)
 		{
 			DirectoryInfo dir = new DirectoryInfo(fixedFolderName);
@@ -114,8 +113,7 @@ public class ZALVITIAJsonParser<T>
 				{
 					// The encrypted flag must match how the files were written, or the text will
 					// not parse.
-					string decrypedtext = OREncryption.DecryptText(json, aesKey);
-					json = decrypedtext;
+					json = OREncryption.DecryptText(json, aesKey);
 				}
 
 				var finaljson = JsonConvert.DeserializeObject<T>(json, jss);
@@ -198,8 +196,7 @@ public class ZALVITIAJsonParser<T>
 
 		// Re-reads through the device-storage branch, so the result comes from the written copies
 		// and uses the possibly forced encrypted flag.
-		var jsonlist = ParseJsonData(encrypted);
-		return jsonlist;
+		return ParseJsonData(encrypted);
 	}
 
 	public virtual List<T> ParseJsonData()
