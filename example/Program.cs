@@ -79,13 +79,13 @@ public static class Program
             case "ranks":
                 var toolbar = Tappable<BottomToolbar>("toolbar", out why);
                 if (toolbar == null) return why;
-                if (name == "hack") ZALVITIASingletonBase<MainMenuViewController>.Instance.PresentViewController();
+                if (name == "hack") MainMenuViewController.Instance.PresentViewController();
                 if (name == "inventory") toolbar.OpenInventory();
                 if (name == "perks") toolbar.OpenPerks();
                 if (name == "shop") toolbar.OpenShop();
                 if (name == "ranks") toolbar.OpenRanks();
-                ZALVITIASingletonBase<AdManager>.Instance.ToolbarButtonPressed();
-                ZALVITIASingletonBase<SFXManager>.Instance.PlayButtonSound();
+                AdManager.Instance.ToolbarButtonPressed();
+                SFXManager.Instance.PlayButtonSound();
                 break;
             case "cases":
             case "skins":
@@ -144,8 +144,8 @@ public static class Program
                 var menu = Tappable<MainMenuViewController>("main menu", out why);
                 if (menu == null) return why;
                 if (name == "rate" && menu.rateGameBtn == null) return "There is no rate button.";
-                if (name == "freecase") ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForCase();
-                if (name == "double") ZALVITIASingletonBase<AdManager>.Instance.WatchVideoForExtraEarning();
+                if (name == "freecase") AdManager.Instance.WatchVideoForCase();
+                if (name == "double") AdManager.Instance.WatchVideoForExtraEarning();
                 if (name == "rate") menu.OpenRateGame();
                 break;
             case "ratenow":
@@ -171,7 +171,7 @@ public static class Program
                 top.CloseViewController();
                 break;
             case "download":
-                ZALVITIASingletonBase<DownloadVC>.Instance.PresentViewController();
+                DownloadVC.Instance.PresentViewController();
                 break;
             case "back":
                 EngineLoop.PressKey(KeyCode.Escape);

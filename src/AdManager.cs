@@ -308,7 +308,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			if(watchingFreeCase)
 			{
 				watchingFreeCase = false;
-				ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(Inventory.GetRandomCase());
+				ItemAwardView.Instance.PresentViewController(Inventory.GetRandomCase());
 
 				DateTime nextFreeCaseTime = DateTime.UtcNow;
 				
@@ -327,7 +327,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			else if(watchingExtraEarning)
 			{
 				watchingExtraEarning = false;
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You are earning 2x amount for each tap for 4 hours!");
+				ZALVITIAAlertViewController.Instance.PresentAlertView("You are earning 2x amount for each tap for 4 hours!");
 
 				// Save the moment the player got the reward
 				PlayerPrefs.SetString("doubleEarningStartTime", DateTime.UtcNow.ToString());
@@ -353,7 +353,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		{
 			watchingFreeCase = false;
 			watchingExtraEarning = false;
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You need to watch the entire video to get the reward");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("You need to watch the entire video to get the reward");
 		}
 	}
 
@@ -375,7 +375,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		// Double earnings cannot be stacked while they are already active.
 		if(isDoubleEarningActive)
 		{
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("Double Earnings are already active!");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("Double Earnings are already active!");
 			return;
 		}
 
@@ -389,12 +389,12 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		if(DoubleEarningsAwardedToday >= 5)
 		{
 			Debug.Log("Admanager DoubleEarningsAwardedToday maximum reached");
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more double earning rewards!");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more double earning rewards!");
 			return;
 		}
 		if(lastdate > DateTime.UtcNow)
 		{
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
 		}
 		else
 		{
@@ -406,7 +406,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			}
 			else
 			{
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("No reward video is available at the moment please check back later !");
+				ZALVITIAAlertViewController.Instance.PresentAlertView("No reward video is available at the moment please check back later !");
 			}
 		}
 	}
@@ -423,12 +423,12 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		if(CasesAwardedToday == 6)
 		{
 			Debug.Log("Admanager CasesAwardedToday maximum reached");
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more free cases!");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("You already claimed your daily limit, check back tomorrow for more free cases!");
 			return;
 		}
 		if(lastdate > DateTime.UtcNow)
 		{
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
+			ZALVITIAAlertViewController.Instance.PresentAlertView("You already claimed this reward not too long ago please try again a bit later..");
 		}
 		else
 		{
@@ -440,7 +440,7 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 			}
 			else
 			{
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("No reward video is available at the moment please check back later !");
+				ZALVITIAAlertViewController.Instance.PresentAlertView("No reward video is available at the moment please check back later !");
 			}
 		}
 	}

@@ -28,18 +28,18 @@ public class BottomToolbar : FMGUIViewController<BottomToolbar>
 	}
 	
 	public void OpenInventory(){
-		ZALVITIASingletonBase<InventoryViewController>.Instance.PresentViewController ();
+		InventoryViewController.Instance.PresentViewController ();
 	}
 	
 	public void OpenPerks(){
-        ZALVITIASingletonBase<PerksViewController>.Instance.PresentViewController();
+        PerksViewController.Instance.PresentViewController();
 	}
 	
 	public void OpenShop(){
-		ZALVITIASingletonBase<ShopViewController>.Instance.PresentViewController ();
+		ShopViewController.Instance.PresentViewController ();
 	}
 	public void OpenRanks()
 	{
-		ZALVITIASingletonBase<RanksViewController>.Instance.PresentViewController();
+		RanksViewController.Instance.PresentViewController();
 	}
 }

@@ -30,7 +30,7 @@ public class CaseIcon : MonoBehaviour
 	/// </summary>
 	public void SellCase(){
 		string alert = "Are you sure you want to sell "+caseData.caseName+" for $"+caseData.casePrice+"?";
-		ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+		ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
 			if(arg2 == 1){
                 DataHolder.AddMoney(caseData.casePrice);
                 RankSystem.MoneyEarned += caseData.casePrice;
@@ -47,20 +47,20 @@ public class CaseIcon : MonoBehaviour
 		// without checking again.
 		if(DataHolder.Money >= caseData.keyPrice){
 			string alert = "Are you sure you want to buy a key and open "+caseData.caseName+" for $"+caseData.keyPrice+"?";
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+			ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
 				if(arg2 == 1){
 					DataHolder.RemoveMoney(caseData.keyPrice);
 					// The opening view receives caseData before this icon is destroyed; the lambda
 					// holds its own reference, so the data outlives the icon.
-					ZALVITIASingletonBase<CaseOpeningViewController>.Instance.PresentViewController(caseData);
+					CaseOpeningViewController.Instance.PresentViewController(caseData);
 					Inventory.RemoveLocalInventoryData(caseData.dataFullPath);
 					Destroy(gameObject);
 				}},alert,2,"Opening Case",new string[2]{"Cancel","Open"});
 		}else{
 			string alert = "You don't have enough money to buy a key for and open "+caseData.caseName+", hack some more cases to get more money or press the shop button to get somemore instantly !";
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+			ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
 				if(arg2 == 1){
-					ZALVITIASingletonBase<ShopViewController>.Instance.PresentViewController();
+					ShopViewController.Instance.PresentViewController();
 					}
 			},alert,2,"Not Enough Money",new string[2]{"Cancel","Shop"});
 			}

@@ -183,12 +183,12 @@ public class CaseOpeningViewController : FMGUIViewController<CaseOpeningViewCont
 
         if (!wasGold)
         {
-            ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(item, currentCase.caseName);
+            ItemAwardView.Instance.PresentViewController(item, currentCase.caseName);
             Debug.Log("Not Gold item: " + item.weaponType + "currentCase name: " + currentCase.caseName);
         }
         else
         {
-            ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(knifeType,item);
+            ItemAwardView.Instance.PresentViewController(knifeType,item);
             Debug.Log("Was Gold item : " + item.weaponType + "knifetype: " + knifeType);
         }
     }

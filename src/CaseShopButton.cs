@@ -22,21 +22,21 @@ public class CaseShopButton : MonoBehaviour
 	public void BuyCase(){
 		// Affordability is compared against the rounded price that is charged below.
 		if(DataHolder.Money < (float)roundedPrice){
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+			ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
 				if(arg2 == 1){
-					ZALVITIASingletonBase<CaseShopViewController>.Instance.CloseViewController();
-					ZALVITIASingletonBase<ShopViewController>.Instance.PresentViewController();	
+					CaseShopViewController.Instance.CloseViewController();
+					ShopViewController.Instance.PresentViewController();	
 				}
 			},"You don't have enough money to purchase this case ! Press the Shop Button to get some more !",2,"Case Purchase Failed",new string[2]{"Cancel","Shop"});
 			return;
 		}
 
-		ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+		ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
 			if(arg2 == 1){
 				// Charged only when the player presses Buy (index 1); Cancel leaves money
 				// untouched.
 				DataHolder.RemoveMoney((float)roundedPrice);
-				ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(cdata);
+				ItemAwardView.Instance.PresentViewController(cdata);
 			}
 		},"Are you sure you want to purchase "+cdata.caseName+" for ingame money $"+roundedPrice.ToString(),2,"Purchasing Case",new string[2]{"Cancel","Buy"});
 

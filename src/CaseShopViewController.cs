@@ -8,7 +8,7 @@ public class CaseShopViewController : FMGUIViewController<CaseShopViewController
     protected override void OnViewControllerClosed()
     {
        // Rebuilds the inventory case list on close so bought cases show up.
-       ZALVITIASingletonBase<InventoryViewController>.Instance.FilterCases();
+       InventoryViewController.Instance.FilterCases();
         base.OnViewControllerClosed();
     }
 

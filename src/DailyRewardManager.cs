@@ -31,8 +31,8 @@ public class DailyRewardManager : MonoBehaviour
 	private void HandleEInventoryParseFinished ()
 	{
 		if(DataHolder.isFirstRun){
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(false,true,(arg1, arg2) => {
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.CloseViewController(false);
+			ZALVITIAAlertViewController.Instance.PresentAlertView(false,true,(arg1, arg2) => {
+				ZALVITIAAlertViewController.Instance.CloseViewController(false);
 				DataHolder.AddMoney(10);
 				if(ERewardManagerFinished != null){
 					ERewardManagerFinished();
@@ -84,20 +84,20 @@ public class DailyRewardManager : MonoBehaviour
 		switch(rndReward){
 		case 0:
 			Case caseDat = Inventory.GetRandomCase();
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(true,true,(arg1,arg2) => {
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.CloseViewController();
-				ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(caseDat);
+			ZALVITIAAlertViewController.Instance.PresentAlertView(true,true,(arg1,arg2) => {
+				ZALVITIAAlertViewController.Instance.CloseViewController();
+				ItemAwardView.Instance.PresentViewController(caseDat);
 				// ERewardManagerFinished fires from HandleEViewControllerClosed once the award
 				// view closes, not when this alert closes.
-				ZALVITIASingletonBase<ItemAwardView>.Instance.EViewControllerClosed += HandleEViewControllerClosed;},
+				ItemAwardView.Instance.EViewControllerClosed += HandleEViewControllerClosed;},
 			   "Your daily random reward was a "+caseDat.caseName+" crack it Open in the Cases and Skins menu ! Enjoy!"
 			   ,1,"Your Daily Reward",new string[1]{"Accept"}); 
 		break;
 		case 1:
 			// Money reward equals the current rank id, so rank 5 gives $5.
 			int rewardMoney = RankSystem.currentRank.rankId;
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(false,true,(arg1,arg2) =>{
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.CloseViewController(false);
+			ZALVITIAAlertViewController.Instance.PresentAlertView(false,true,(arg1,arg2) =>{
+				ZALVITIAAlertViewController.Instance.CloseViewController(false);
 				DataHolder.AddMoney(rewardMoney);
 				if(ERewardManagerFinished != null){
 					ERewardManagerFinished();
@@ -126,10 +126,10 @@ public class DailyRewardManager : MonoBehaviour
 			if(RankSystem.currentRank.rankId >= 17)
 				dat = Inventory.GetRandomSkinByRarity(ItemData.ITEMRARITY.RED,out parentCase);
 
-			ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(true, true, (arg1, arg2) => {
-				ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.CloseViewController();
-				ZALVITIASingletonBase<ItemAwardView>.Instance.PresentViewController(dat,parentCase.caseName);
-				ZALVITIASingletonBase<ItemAwardView>.Instance.EViewControllerClosed += HandleEViewControllerClosed;
+			ZALVITIAAlertViewController.Instance.PresentAlertView(true, true, (arg1, arg2) => {
+				ZALVITIAAlertViewController.Instance.CloseViewController();
+				ItemAwardView.Instance.PresentViewController(dat,parentCase.caseName);
+				ItemAwardView.Instance.EViewControllerClosed += HandleEViewControllerClosed;
 			},
 			                        "Congrats your daily random reward was a "+dat.weaponType+" "+dat.skinName+" skin! Remember you can receive rarer items once you rank up so make sure you track your progress at the Ranks menu !\nEnjoy"
 			                        ,1,"Your Daily Reward",new string[1]{"Accept"});
@@ -142,7 +142,7 @@ public class DailyRewardManager : MonoBehaviour
 		if(ERewardManagerFinished != null){
 			ERewardManagerFinished();
 		}
-		ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.EViewControllerClosed -= alertviewClosed;
+		ZALVITIAAlertViewController.Instance.EViewControllerClosed -= alertviewClosed;
 	}
 
 	private void HandleEViewControllerClosed (IViewController obj)
@@ -151,6 +151,6 @@ public class DailyRewardManager : MonoBehaviour
 			ERewardManagerFinished();
 		}
 		// Self-unsubscribes so each award view close fires the finished event only once.
-		ZALVITIASingletonBase<ItemAwardView>.Instance.EViewControllerClosed -= HandleEViewControllerClosed;
+		ItemAwardView.Instance.EViewControllerClosed -= HandleEViewControllerClosed;
 	}
 }

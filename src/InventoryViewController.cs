@@ -40,7 +40,7 @@ public class InventoryViewController : FMGUIViewController<InventoryViewControll
 
     public void OpenCaseShop()
     {
-        ZALVITIASingletonBase<CaseShopViewController>.Instance.PresentViewController();
+        CaseShopViewController.Instance.PresentViewController();
     }
 
     public void FilterCases()

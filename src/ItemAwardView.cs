@@ -40,9 +40,9 @@ public class ItemAwardView : FMGUIViewController<ItemAwardView>
 
         if (FMGUIManager.IsViewControllerTypePresent<CaseOpeningViewController>())
         {
-            ZALVITIASingletonBase<CaseOpeningViewController>.Instance.CloseViewController();
+            CaseOpeningViewController.Instance.CloseViewController();
 
-            ZALVITIASingletonBase<AdManager>.Instance.CasesOpened++;
+            AdManager.Instance.CasesOpened++;
         }
     }
 

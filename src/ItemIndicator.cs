@@ -13,7 +13,7 @@ public class ItemIndicator : MonoBehaviour
     {
         ScrollViewPoolElement nearest = null;
         float nearestDistance = float.MaxValue;
-        foreach (var element in ZALVITIASingletonBase<CaseOpeningViewController>.Instance.poolElements)
+        foreach (var element in CaseOpeningViewController.Instance.poolElements)
         {
             float distance = Math.Abs(element.transform.position.x - transform.position.x);
             if (distance < nearestDistance)

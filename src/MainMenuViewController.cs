@@ -41,7 +41,7 @@ public class MainMenuViewController : FMGUIViewController<MainMenuViewController
 
     public void OpenRateGame()
     {
-        ZALVITIASingletonBase<RateGameViewController>.Instance.PresentViewController();
+        RateGameViewController.Instance.PresentViewController();
     }
 
     protected override void OnViewControllerOpened()

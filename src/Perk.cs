@@ -47,10 +47,10 @@ public class Perk : MonoBehaviour
         if (DataHolder.Money < price)
         {
             string alert = "You don't have enough money to upgrade " + perkType + " for $" + price + ", hack some more cases to get more money or press the shop button to get somemore instantly !";
-            ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) => {
+            ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) => {
                 if (arg2 == 1)
                 {
-                    ZALVITIASingletonBase<ShopViewController>.Instance.PresentViewController();
+                    ShopViewController.Instance.PresentViewController();
                 }
             }, alert, 2, "Not Enough Money", new string[2] { "Cancel", "Shop" });
             return;

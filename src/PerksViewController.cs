@@ -31,8 +31,8 @@ public class PerksViewController : FMGUIViewController<PerksViewController>
 
     private void HandleEPerkUpgraded(Perk perk)
     {
-        ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(perk.perkType + "was Upgraded successfully to lvl" +
-                                                                           perk.currentLevel);
+        ZALVITIAAlertViewController.Instance.PresentAlertView(perk.perkType + "was Upgraded successfully to lvl" +
+                                                             perk.currentLevel);
 
         switch (perk.perkType)
         {

@@ -154,7 +154,7 @@ public class RankSystem : MonoBehaviour
         // even if several are satisfied. The top rank has none left to gain.
         if (NextRank != currentRank && ClickCount >= NextRank.clicksCountRequirement && CaseOpened >= NextRank.casesOpenedRequirement && MoneyEarned >= NextRank.moneyRequirement)
         {
-            ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView("Congrats you achieved Rank: \n" + NextRank.name);
+            ZALVITIAAlertViewController.Instance.PresentAlertView("Congrats you achieved Rank: \n" + NextRank.name);
             UpgradeRank();
         }
     }

@@ -19,7 +19,7 @@ public class ScrollViewPoolElement : MonoBehaviour
 
     void Start()
     {
-        icon.InitWithData(ZALVITIASingletonBase<CaseOpeningViewController>.Instance.GetRandomItem());
+        icon.InitWithData(CaseOpeningViewController.Instance.GetRandomItem());
     }
 
     public void Reset()
@@ -34,7 +34,7 @@ public class ScrollViewPoolElement : MonoBehaviour
     {
         // Every element moves left at the controller's shared scrollSpeed, which the opening tween
         // eases down to zero.
-        transform.Translate(new Vector3(-ZALVITIASingletonBase<CaseOpeningViewController>.Instance.scrollSpeed * Time.deltaTime, 0f, 0f));
+        transform.Translate(new Vector3(-CaseOpeningViewController.Instance.scrollSpeed * Time.deltaTime, 0f, 0f));
 
         // Past x = -230 the element jumps 1050 to the right end of the reel with a fresh random
         // item, so a few elements form an endless strip.
@@ -42,7 +42,7 @@ public class ScrollViewPoolElement : MonoBehaviour
         {
             rtrans.anchoredPosition += new Vector2(1050f, 0f);
             
-            icon.InitWithData(ZALVITIASingletonBase<CaseOpeningViewController>.Instance.GetRandomItem());
+            icon.InitWithData(CaseOpeningViewController.Instance.GetRandomItem());
         }
     }
 }

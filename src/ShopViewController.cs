@@ -46,7 +46,7 @@ public class ShopViewController : FMGUIViewController<ShopViewController>
     {
         var pi = Unibiller.AllPurchasableItems[index];
         Debug.Log("Initiating purchase of : " + pi.description);
-        ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(false,
+        ZALVITIAAlertViewController.Instance.PresentAlertView(false,
             true,
             null,
             "Purchasing item, Please wait...",
@@ -93,7 +93,7 @@ public class ShopViewController : FMGUIViewController<ShopViewController>
         Debug.Log("Purchase failed: " + e.PurchasedItem.Id);
         Debug.Log(e.Reason);
 
-        ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+        ZALVITIAAlertViewController.Instance.PresentAlertView(
             "Purchase failed because of : " + e.Reason + "\nPlease Try Again!", "OK", "Purchase Failed");
     }
 
@@ -104,39 +104,39 @@ public class ShopViewController : FMGUIViewController<ShopViewController>
         Debug.Log(string.Format("{0} has now been purchased {1} times.", e.PurchasedItem.name,
             Unibiller.GetPurchaseCount(e.PurchasedItem)));
 
-        Debug.Log("Alertview is present : " + ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.IsPresent);
+        Debug.Log("Alertview is present : " + ZALVITIAAlertViewController.Instance.IsPresent);
 
         switch (e.PurchasedItem.Id)
         {
             case "com.casehack.moneypack1":
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought $10 for ingame use!", "OK", "Successful Purchase");
                 DataHolder.AddMoney(10);
                 break;
             case "com.casehack.moneypack2":
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought $25 for ingame use!", "OK", "Successful Purchase");
                 DataHolder.AddMoney(25);
                 break;
             case "com.casehack.moneypack3":
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought $50 for ingame use!", "OK", "Successful Purchase");
                 DataHolder.AddMoney(50);
                 break;
             case "com.casehack.moneypack4":
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought $100 for ingame use!", "OK", "Successful Purchase");
                 DataHolder.AddMoney(100);
                 break;
             case "com.casehack.moneypack5":
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought $250 for ingame use!", "OK", "Successful Purchase");
                 DataHolder.AddMoney(250);
                 break;
             case "com.casehack.removeads":
                 PlayerPrefs.SetInt("RemoveAdsBought", 1);
                 PlayerPrefs.Save();
-                ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView(
+                ZALVITIAAlertViewController.Instance.PresentAlertView(
                     "You Successfully bought Remove Ads ,ads beetween menus are now disabled!", "OK",
                     "Successful Purchase");
                 Destroy(removeAdsButton);

@@ -18,7 +18,7 @@ public class SkinIcon : ItemIcon
 
     public void SellSkin()
     {
-        ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance.PresentAlertView((arg1, arg2) =>
+        ZALVITIAAlertViewController.Instance.PresentAlertView((arg1, arg2) =>
         {
             // Index 1 is "Sell" in the button list below; any other answer cancels.
             if (arg2 == 1)

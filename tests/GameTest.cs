@@ -85,7 +85,7 @@ public abstract class GameTest : IDisposable
 
     protected static ZALVITIAAlertViewController Alert
     {
-        get { return ZALVITIASingletonBase<ZALVITIAAlertViewController>.Instance; }
+        get { return ZALVITIAAlertViewController.Instance; }
     }
 
     protected static bool IsOpen<T>() where T : FMGUIViewController<T>, new()
@@ -95,7 +95,7 @@ public abstract class GameTest : IDisposable
 
     protected static AdManager Ads
     {
-        get { return ZALVITIASingletonBase<AdManager>.Instance; }
+        get { return AdManager.Instance; }
     }
 
     /// <summary>A case saved in the player's inventory.</summary>

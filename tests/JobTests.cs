@@ -20,7 +20,7 @@ public class JobTests : GameTest
         PlayerPrefs.Save();
         Start();
         Assert.True(IsOpen<BottomToolbar>());
-        var ranks = ZALVITIASingletonBase<RanksViewController>.Instance;
+        var ranks = RanksViewController.Instance;
         Assert.Equal("Silver I", ranks.currentRankName.text);
         Assert.Equal("Silver II", ranks.nextRankName.text);
         Assert.True(Heyzap.HZIncentivizedAd.IsAvailable());
@@ -121,7 +121,7 @@ public class JobTests : GameTest
         Do("alert", 0);
         Do("inventory");
         Do("caseshop");
-        Assert.Equal(480f, ZALVITIASingletonBase<CaseShopViewController>.Instance.content.sizeDelta.y);
+        Assert.Equal(480f, CaseShopViewController.Instance.content.sizeDelta.y);
         string shop = Program.Screen();
         Assert.Contains("#0 Alpha Case | $2.2", shop);
         Assert.Contains("#1 Bravo Case | $2.75", shop);
@@ -129,7 +129,7 @@ public class JobTests : GameTest
         Do("buy", 1);
         Do("alert", 1);
         Assert.Equal(7.25f, DataHolder.Money, 3);
-        Assert.Equal("Bravo Case", ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text);
+        Assert.Equal("Bravo Case", ItemAwardView.Instance.itemIcon.weaponTypeLabel.text);
         Assert.Contains("\"Bravo Case\"", File.ReadAllText(Assert.Single(SavedFiles("LocalInventory/Cases"))));
         Do("close");
         Do("close");
@@ -163,13 +163,13 @@ public class JobTests : GameTest
         Assert.Equal(8.5f, DataHolder.Money);
         Assert.Empty(SavedFiles("LocalInventory/Cases"));
         Do("spin");
-        var reel = ZALVITIASingletonBase<CaseOpeningViewController>.Instance;
+        var reel = CaseOpeningViewController.Instance;
         Assert.True(reel.scrollSpeed > 0f);
         Program.Run(10f);
         Assert.Equal(0f, reel.scrollSpeed);
         var under = reel.poolElements.OrderBy(e => Math.Abs(e.transform.position.x - reel.indicator.transform.position.x))
             .First().GetComponent<ItemIcon>().itemData;
-        var won = ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.itemData;
+        var won = ItemAwardView.Instance.itemIcon.itemData;
         Assert.True(IsOpen<ItemAwardView>());
         Assert.Equal(under.rarity, won.rarity);
         Assert.True(under.rarity == ItemData.ITEMRARITY.GOLD || under.skinName == won.skinName);
@@ -205,7 +205,7 @@ public class JobTests : GameTest
         Do("perks");
         Do("upgrade", 0);
         Assert.Equal(5f, DataHolder.Money);
-        Assert.Equal(1, ZALVITIASingletonBase<PerksViewController>.Instance.perks[0].currentLevel);
+        Assert.Equal(1, PerksViewController.Instance.perks[0].currentLevel);
         Assert.Contains("lvl1", Alert.textBody.text);
         Assert.Equal(0.1f, DataHolder.HackClickStep);
         Do("alert", 0);
@@ -219,7 +219,7 @@ public class JobTests : GameTest
         Start();
         Do("alert", 0);
         Do("ranks");
-        var ranks = ZALVITIASingletonBase<RanksViewController>.Instance;
+        var ranks = RanksViewController.Instance;
         Assert.Equal("Silver I", ranks.currentRankName.text);
         Assert.Equal("Silver II", ranks.nextRankName.text);
         Assert.NotNull(ranks.currentRankImage.sprite);
@@ -240,7 +240,7 @@ public class JobTests : GameTest
         Do("alert", 0);
         Do("shop");
         Unibill.Unibiller.CompleteNextPurchase();
-        ZALVITIASingletonBase<ShopViewController>.Instance.PurchaseItem(2);
+        ShopViewController.Instance.PurchaseItem(2);
         Assert.Equal("Please Wait", Alert.windowTitleLabel.text);
         Program.Run(0.5f);
         Assert.Equal(60f, DataHolder.Money);
@@ -254,7 +254,7 @@ public class JobTests : GameTest
         Do("alert", 0);
         Assert.Contains("incentivized video shown", Logged(() => Do("freecase")));
         Assert.True(IsOpen<ItemAwardView>());
-        string name = ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text;
+        string name = ItemAwardView.Instance.itemIcon.weaponTypeLabel.text;
         Assert.Contains("\"" + name + "\"", File.ReadAllText(Assert.Single(SavedFiles("LocalInventory/Cases"))));
         Assert.Equal(1, Ads.CasesAwardedToday);
     }
@@ -311,7 +311,7 @@ public class JobTests : GameTest
     public void Job18_Sounds()
     {
         Start();
-        var sfx = ZALVITIASingletonBase<SFXManager>.Instance;
+        var sfx = SFXManager.Instance;
         string log = Logged(() => { sfx.PlayHackButtonSound(); sfx.PlayButtonSound(); sfx.PlayBombSound(); });
         Assert.True(sfx.GetComponent<AudioSource>().isPlaying);
         Assert.Contains("Sound: hack", log);
@@ -328,7 +328,7 @@ public class JobTests : GameTest
         Do("alert", 0);
         Do("inventory");
         Do("caseshop");
-        var grid = ZALVITIASingletonBase<CaseShopViewController>.Instance.content.GetComponent<AutoGridLayout>();
+        var grid = CaseShopViewController.Instance.content.GetComponent<AutoGridLayout>();
         Assert.Equal(new Vector2(320f, 240f), grid.cellSize);
     }
 
@@ -391,8 +391,8 @@ public class JobTests : GameTest
         Assert.Equal("Silver II", RankSystem.currentRank.name);
         Assert.Equal(0.1f, DataHolder.HackClickStep);
         Do("perks");
-        Assert.Equal(1, ZALVITIASingletonBase<PerksViewController>.Instance.perks[0].currentLevel);
+        Assert.Equal(1, PerksViewController.Instance.perks[0].currentLevel);
         Do("inventory");
-        Assert.Single(ZALVITIASingletonBase<InventoryViewController>.Instance.caseContent.GetComponentsInChildren<CaseIcon>());
+        Assert.Single(InventoryViewController.Instance.caseContent.GetComponentsInChildren<CaseIcon>());
     }
 }

@@ -63,7 +63,7 @@ public class RuleTests : GameTest
         Program.Run(0.5f);
 
         Assert.True(IsOpen<ItemAwardView>());
-        var won = ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.itemData;
+        var won = ItemAwardView.Instance.itemIcon.itemData;
         Assert.Equal(ItemData.ITEMRARITY.GOLD, won.rarity);
         var saved = JsonConvert.DeserializeObject<LocalSkin>(File.ReadAllText(SavedFiles("LocalInventory/Skins").Single()));
         Assert.True(saved.isKnife);
@@ -81,7 +81,7 @@ public class RuleTests : GameTest
         Do("close");
         Do("inventory");
         Do("skins");
-        var icons = ZALVITIASingletonBase<InventoryViewController>.Instance.skinContent.GetComponentsInChildren<SkinIcon>();
+        var icons = InventoryViewController.Instance.skinContent.GetComponentsInChildren<SkinIcon>();
         Assert.Equal(won.skinName, Assert.Single(icons).skinNameLabel.text);
     }
 
@@ -139,7 +139,7 @@ public class RuleTests : GameTest
     {
         StartAccepted();
         Do("ranks");
-        var ranks = ZALVITIASingletonBase<RanksViewController>.Instance;
+        var ranks = RanksViewController.Instance;
         RankSystem.ClickCount = 100000;
         RankSystem.CaseOpened = 1000;
         Assert.Equal(1, RankSystem.currentRank.rankId);
@@ -217,7 +217,7 @@ public class RuleTests : GameTest
         Do("alert", 0);
 
         Assert.True(IsOpen<ItemAwardView>());
-        Assert.Equal(rarity, ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.itemData.rarity);
+        Assert.Equal(rarity, ItemAwardView.Instance.itemIcon.itemData.rarity);
         var saved = JsonConvert.DeserializeObject<LocalSkin>(File.ReadAllText(SavedFiles("LocalInventory/Skins").Single()));
         Assert.Equal(rarity, saved.rarity);
     }
@@ -424,7 +424,7 @@ public class RuleTests : GameTest
         Do("buy", 2);
         Do("alert", 1);
 
-        Assert.Equal("Delta Case", ZALVITIASingletonBase<ItemAwardView>.Instance.itemIcon.weaponTypeLabel.text);
+        Assert.Equal("Delta Case", ItemAwardView.Instance.itemIcon.weaponTypeLabel.text);
         Assert.Equal(0f, DataHolder.Money);
     }
 
@@ -456,7 +456,7 @@ public class RuleTests : GameTest
         Do("purchase", 5);
         Assert.Equal("Successful Purchase", Alert.windowTitleLabel.text);
         Assert.Equal(1, PlayerPrefs.GetInt("RemoveAdsBought"));
-        Assert.True(ZALVITIASingletonBase<ShopViewController>.Instance.removeAdsButton == null);
+        Assert.True(ShopViewController.Instance.removeAdsButton == null);
         Do("alert", 0);
 
         // The 4th press from the shop one, then four more.
@@ -553,7 +553,7 @@ public class RuleTests : GameTest
     public void Screen_PresentedWithoutAnimationIsWholeAndCallsBack()
     {
         StartAccepted();
-        var inventory = ZALVITIASingletonBase<InventoryViewController>.Instance;
+        var inventory = InventoryViewController.Instance;
         Do("inventory");
         Do("close");
         bool called = false;
@@ -564,7 +564,7 @@ public class RuleTests : GameTest
         Assert.True(inventory.IsVisible);
 
         // With several instances allowed, a clone opens and the original stays closed.
-        var shop = ZALVITIASingletonBase<ShopViewController>.Instance;
+        var shop = ShopViewController.Instance;
         shop.allowMultipleInstances = true;
         shop.PresentViewController();
         Assert.False(shop.IsPresent);
@@ -582,7 +582,7 @@ public class RuleTests : GameTest
 
     private static CaseOpeningViewController OpenReel(string caseName)
     {
-        var reel = ZALVITIASingletonBase<CaseOpeningViewController>.Instance;
+        var reel = CaseOpeningViewController.Instance;
         reel.PresentViewController(Inventory.Cases[caseName]);
         Program.Run(0.5f);
         return reel;
