@@ -160,13 +160,12 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 		{
 			if(isDoubleEarningActive)
 			{
-				string lastTimeOpenDate;
-				lastTimeOpenDate = PlayerPrefs.GetString("lastTimeOpenDate", DateTime.UtcNow.ToString());
+				string lastTimeOpenDate = PlayerPrefs.GetString("lastTimeOpenDate", DateTime.UtcNow.ToString());
 				DateTime currentLastOpenTime = DateTime.Parse( lastTimeOpenDate );
-				double secondsLeft = (DateTime.UtcNow - currentLastOpenTime).TotalSeconds;
+				double secondsAway = (DateTime.UtcNow - currentLastOpenTime).TotalSeconds;
 				// This subtracts the real time elapsed since lastTimeOpenDate. When no date is
 				// stored, the default is now, so nothing is subtracted.
-				DoubleEarningTimer -= (float)secondsLeft;
+				DoubleEarningTimer -= (float)secondsAway;
 			}
 		}
 		else
@@ -310,12 +309,9 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 				watchingFreeCase = false;
 				ItemAwardView.Instance.PresentViewController(Inventory.GetRandomCase());
 
-				DateTime nextFreeCaseTime = DateTime.UtcNow;
-				
 				// Set next time
-				nextFreeCaseTime = nextFreeCaseTime.AddHours(2);
-				
-				
+				DateTime nextFreeCaseTime = DateTime.UtcNow.AddHours(2);
+
 				// This stores a moment two hours after now, not the time of this reward.
 				PlayerPrefs.SetString("freecaseLastTime", nextFreeCaseTime.ToString());
 
@@ -336,12 +332,10 @@ public class AdManager : ZALVITIASingletonBase<AdManager>
 				// Set timer
 				DoubleEarningTimer = 60*60*4; // 4 hours
 				
-				DateTime nextFreeCaseTime = DateTime.UtcNow;
-				
 				// Set next time for 4 hours ahead
-				nextFreeCaseTime = nextFreeCaseTime.AddHours(4);
+				DateTime nextExtraEarningTime = DateTime.UtcNow.AddHours(4);
 
-				PlayerPrefs.SetString("freeExtraEarningLastTime", nextFreeCaseTime.ToString());
+				PlayerPrefs.SetString("freeExtraEarningLastTime", nextExtraEarningTime.ToString());
 				PlayerPrefs.Save();
 				
 				DoubleEarningsAwardedToday ++;

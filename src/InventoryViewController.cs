@@ -131,7 +131,7 @@ public class InventoryViewController : FMGUIViewController<InventoryViewControll
                     continue;
                 }
 
-                ItemData data = new ItemData();
+                ItemData data;
                 switch (ls.rarity)
                 {
                     case ItemData.ITEMRARITY.BLUE:
